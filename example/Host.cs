@@ -4,10 +4,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// The host's part that Unity plays: builds each scene in code, standing in for the scene files and
-/// the values set in the inspector, steps frames and feeds the devices' input.
-/// </summary>
+/// <summary>The host's part: builds the scenes in code, for the scene files, steps frames, feeds input.</summary>
 public static class Host
 {
     public static void Start()
@@ -45,8 +42,7 @@ public static class Host
                 foreach (Transform t in GameObject.FindObjectsOfType<Transform>())
                 {
                     ParticleSystem particles = t.GetComponent<ParticleSystem>();
-                    string playing = particles ? (particles.isPlaying ? " playing" : " stopped") : "";
-                    Console.WriteLine($"{t.gameObject.name} {t.position} facing {t.forward}{playing}");
+                    Console.WriteLine($"{t.gameObject.name} {t.position} facing {t.forward}" + (particles ? (particles.isPlaying ? " playing" : " stopped") : ""));
                 }
                 break;
         }
@@ -70,10 +66,9 @@ public static class Host
         Transform root = game.transform;
         game.playerStartLocation = Add("PlayerStart", root, 0, 0, 0).transform;
         game.spiritsSpawnPos = Add("SpiritsSpawn", root, 0, 0, 40).transform;
-        Building(Add("Base", root, 0, 0, -20, 2f), "PlayerBase", 5).gameObject.tag = "Base";
-        Building(Add("EnnemyBase", root, 0, 0, 40, 2f), "EnnemyBase", 10).gameObject.tag = "EnnemyBase";
-        GameObject player = Add("Player", root, 0, 0, 0, 0.5f);
-        player.tag = "Player";
+        Building(Add("Base", root, 0, 0, -20, 2f, "Base"), "PlayerBase", 5);
+        Building(Add("EnnemyBase", root, 0, 0, 40, 2f, "EnnemyBase"), "EnnemyBase", 10);
+        GameObject player = Add("Player", root, 0, 0, 0, 0.5f, "Player");
         player.AddComponent<PlayerManager>();
         player.AddComponent<Script>().rotspeed = 90f;
         player.AddComponent<Animator>();
@@ -82,8 +77,7 @@ public static class Host
         tower.rocketSpawner = Add("RocketSpawner", tower.transform, 0, 3, 0).transform;
         tower.rocketPrefab = Add("Rocket", null, 0, 0, 0, 0.5f).AddComponent<RocketManager>();
         game.buildingsPrefabs = new[] { tower.gameObject, Building(Add("Wall", null, 0, 0, 0, 1.5f), "Wall", 3).gameObject };
-        GameObject spirit = Add("Spirit", null, 0, 0, 0, 0.5f);
-        spirit.tag = "Spirit";
+        GameObject spirit = Add("Spirit", null, 0, 0, 0, 0.5f, "Spirit");
         game.spiritPrefab = spirit.AddComponent<SpiritManager>();
         game.spiritPrefab.damage = 1;
         spirit.AddComponent<NavMeshAgent>().speed = 5f;
@@ -105,9 +99,9 @@ public static class Host
     }
 
     /// <summary>An object without a parent here is a prefab.</summary>
-    static GameObject Add(string name, Transform parent, float x, float y, float z, float radius = 0f)
+    static GameObject Add(string name, Transform parent, float x, float y, float z, float radius = 0f, string tag = "Untagged")
     {
-        var g = new GameObject(name, parent == null);
+        var g = new GameObject(name, parent == null) { tag = tag };
         if (parent != null)
         {
             g.transform.parent = parent;
@@ -124,10 +118,7 @@ public static class Host
     static BuildingManager Building(GameObject g, string type, int pv)
     {
         BuildingManager building = g.AddComponent<BuildingManager>();
-        building.buildingType = type;
-        building.pv = pv;
-        building.buildingSize = 3f;
-        building.buildingBuildSpeed = 1f;
+        (building.buildingType, building.pv, building.buildingSize, building.buildingBuildSpeed) = (type, pv, 3f, 1f);
         return building;
     }
 }

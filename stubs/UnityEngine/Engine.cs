@@ -76,7 +76,7 @@ public static class Engine
         touching = now;
     }
 
-    /// <summary>Calls a message, a method found by name, on a started behaviour of an active object.</summary>
+    /// <summary>Messages are the scripts' methods, found by name.</summary>
     internal static void Send(MonoBehaviour b, string message, params object[] args)
     {
         if (b.started && b.gameObject.activeInHierarchy)

@@ -29,11 +29,7 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         Vector3? destination;
 
-        public bool SetDestination(Vector3 target)
-        {
-            destination = target;
-            return true;
-        }
+        public void SetDestination(Vector3 target) => destination = target;
 
         void Update()
         {

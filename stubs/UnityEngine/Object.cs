@@ -19,8 +19,7 @@ public class Object
         GameObject copy = Copy(original as GameObject ?? (original as Component).gameObject, copies);
         copy.name += "(Clone)";
         copy.transform.parent = parent;
-        copy.transform.position = position;
-        copy.transform.rotation = rotation;
+        (copy.transform.position, copy.transform.rotation) = (position, rotation);
         // References that point inside the copied tree are pointed at the copies.
         foreach (Component c in copies.Values.OfType<Component>())
         {
@@ -38,7 +37,6 @@ public class Object
     static GameObject Copy(GameObject original, Dictionary<Object, Object> copies)
     {
         var copy = new GameObject(original.name, true) { tag = original.tag };
-        copy.SetActive(original.activeSelf);
         copies[original] = copy;
         copies[original.transform] = copy.transform;
         foreach (Component c in original.components.Skip(1))
@@ -49,8 +47,7 @@ public class Object
         {
             Transform t = Copy(child.gameObject, copies).transform;
             t.parent = copy.transform;
-            t.localPosition = child.localPosition;
-            t.localRotation = child.localRotation;
+            (t.localPosition, t.localRotation) = (child.localPosition, child.localRotation);
         }
         return copy;
     }
@@ -96,14 +93,12 @@ public class GameObject : Object
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-    /// <summary>This object first, then its parents.</summary>
     public T GetComponentInParent<T>()
     {
         T found = GetComponent<T>();
         return found != null || transform.parent == null ? found : transform.parent.gameObject.GetComponentInParent<T>();
     }
 
-    /// <summary>Calls the method of that name on each behaviour of this object.</summary>
     public void SendMessage(string methodName, object value = null)
     {
         foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
