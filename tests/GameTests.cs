@@ -165,6 +165,7 @@ public class GameTests
         Assert.Equal("Spirit", spirit.tag);
         Until(() => !spirit);
         AssertWaveCountInStep();
+        Assert.Single(FindObjectsOfType<RocketManager>());
     }
 
     [Fact]
