@@ -157,13 +157,11 @@ public class Transform : Component
         get => parentTransform;
         set
         {
-            Vector3 p = position;
-            Quaternion r = rotation;
+            (Vector3 p, Quaternion r) = (position, rotation);
             (parentTransform?.children ?? Engine.roots).Remove(this);
             parentTransform = value;
             (value?.children ?? Engine.roots).Add(this);
-            position = p;
-            rotation = r;
+            (position, rotation) = (p, r);
         }
     }
 
