@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour
     {
         // A wave starts only once at least one structure besides the base exists and the previous
         // wave is fully gone.
-        if (targets.Count > 1 && spiritsCount <= 0)
+        if (targets.Count > 1 && spiritsCount <= 0 && coroutine == null)
         {
             Debug.Log("Spawning Spirits !");
 
@@ -58,11 +58,11 @@ public class GameManager : MonoBehaviour
         {
             SpiritManager newSpirit = Instantiate(spiritPrefab, spiritsSpawnPos.position, Quaternion.identity, gameObject.transform);
             newSpirit.currentTarget = spawningTarget;
-            // Counted as each spirit spawns, one every 2 seconds, so a wave whose spirits all die
-            // early could reach zero and start a new wave while this one is still spawning.
+            // Counted as each spirit spawns, one every 2 seconds.
             spiritsCount++;
             yield return new WaitForSeconds(2);
         }
+        coroutine = null;
     }
 
     public void MajSpiritsTarget()

@@ -17,11 +17,7 @@ public class SlotManager : MonoBehaviour
     private BuildingManager currentBuilding;
 
     public ParticleSystem slotParticles;
-    /// <summary>
-    /// Static, so every slot shares one progress value; two slots animating at once advance it
-    /// together.
-    /// </summary>
-    private static float lerpT;
+    private float lerpT;
 
     // Start is called before the first frame update
     void Start()
@@ -43,6 +39,7 @@ public class SlotManager : MonoBehaviour
             else if (currentState == "Unbuilding")
             {
                 // Re-entering while it sinks resumes raising from its current height.
+                lerpT = 0f;
                 currentState = "Building";
             }
         }
@@ -57,6 +54,10 @@ public class SlotManager : MonoBehaviour
             if (currentState == "Building")
             {
                 Unbuild();
+            }
+            else if (currentState == "Idle")
+            {
+                ActionsDisplay(false);
             }
         }
     }

@@ -96,7 +96,7 @@ public class GameTests
         Play("axis Vertical 1", "wait 50");
         Assert.True(slot.slotTiers[0].activeSelf && slot.slotParticles.isPlaying);
         Play("wait 50");
-        Assert.False(slot.slotParticles.isPlaying);
+        Assert.False(slot.slotTiers[0].activeSelf || slot.slotParticles.isPlaying);
     }
 
     [Fact]
@@ -119,9 +119,12 @@ public class GameTests
         MoveTo("PlayerStart");
         MoveTo("Slot1");
         Assert.Equal("Building", slot.currentState);
-        MoveTo("PlayerStart");
+        MoveTo("Slot2");
+        Play("click Tower", "wait 40");
+        // Each slot keeps its own progress.
+        Assert.Equal("Building", Get<SlotManager>("Slot2").currentState);
         Assert.Equal("Unbuilding", slot.currentState);
-        Play("wait 50");
+        Play("wait 12");
         Assert.Equal("Idle", slot.currentState);
         Assert.Equal(-3f, slot.currentBuildingPrefab.transform.position.y, 1);
     }
@@ -133,9 +136,11 @@ public class GameTests
         SlotManager slot = Build("Slot1", "Wall");
         Play("wait 99");
         Assert.Equal(1, game.spiritsCount);
+        // The player consumes the first spirit; no wave starts before this one is all spawned.
+        player.position = game.spiritsSpawnPos.position;
         Play("wait 1000");
         GameObject[] spirits = FindGameObjectsWithTag("Spirit");
-        Assert.Equal(10, spirits.Length);
+        Assert.Equal(9, spirits.Length);
         Assert.All(spirits, s => Assert.Same(slot.transform, s.GetComponent<SpiritManager>().currentTarget));
         Assert.All(spirits, s => AssertNear(game.spiritsSpawnPos.position, s.transform.position));
         // They stand inside the enemy base, which lets them pass.
