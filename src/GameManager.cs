@@ -45,7 +45,7 @@ public class GameManager : MonoBehaviour
 
             FindSpawningTarget();
 
-            // All spirits of a wave get the same target, picked here before spawning starts.
+            // Spirits spawn toward the target picked here, picked again when a structure falls.
             coroutine = SpawnSpiritsWave(waveSize);
             StartCoroutine(coroutine);
         }
@@ -68,6 +68,7 @@ public class GameManager : MonoBehaviour
     public void MajSpiritsTarget()
     {
         SpiritManager[] allSpirits = FindObjectsOfType<SpiritManager>();
+        FindSpawningTarget();
 
         foreach (SpiritManager spirit in allSpirits)
         {

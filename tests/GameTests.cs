@@ -156,6 +156,7 @@ public class GameTests
         AssertWaveCountInStep();
         Until(() => !wall);
         Assert.Equal("Idle", slot.currentState);
+        Play("wait 100");
         Assert.All(FindObjectsOfType<SpiritManager>(), s => Assert.Same(Find("Base").transform, s.currentTarget));
         Assert.Single(game.targets);
     }
